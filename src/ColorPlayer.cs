@@ -845,14 +845,17 @@ public class ColorPlayer : MonoBehaviour
         movementController.move(_velocity * Time.deltaTime);
 
         // The whole transform is mirrored by movement direction: x scale is -1 when moving right
-        // and 1 when moving left. It does not change when there is no horizontal movement.
+        // and 1 when moving left, and facingLeft follows it. It does not change when there is no
+        // horizontal movement.
         if (smoothedMovementFactor < 0)
         {
             transform.localScale = new Vector3(1, 1, 1);
+            facingLeft = true;
         }
         else if (smoothedMovementFactor > 0)
         {
             transform.localScale = new Vector3(-1, 1, 1);
+            facingLeft = false;
         }
 
     }
@@ -1299,7 +1302,7 @@ public class ColorPlayer : MonoBehaviour
         }
         // A flag is scored only by touching this player's own flagBase while carrying an item in
         // flag mode.
-        if (isCarryingItem && mainReference.currentGameType == Main1.GameType.FLAG && c.transform.Equals(flagBase))
+        if (isCarryingItem && mainReference.currentGameType == Main1.GAMETYPE_CTF && c.transform.Equals(flagBase))
         {
             ScoredFlag();
         }
