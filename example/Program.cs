@@ -45,5 +45,6 @@ static void Show()
 				+ $" carrying {(player.isCarryingItem ? player.carriedItem.name : "nothing")} oddball {player.oddballTime:F1}";
 		Console.WriteLine(text);
 	}
-	Console.WriteLine("camera at " + Camera.main?.transform.position);
+	if(Camera.main != null)
+		Console.WriteLine("camera at " + Camera.main.transform.position);
 }

@@ -204,6 +204,8 @@ public static class Scenes
 		player.cameraFollowScript = follow;
 		// DoPhysics scales the target speed by the step, so a run of 8 units a second takes 400 here.
 		player.runSpeed = 400f;
+		// The throw is one step's force on a body of mass 1: 500 sends the sword at 10 units a second.
+		player.swordThrowForce = 500f;
 		player.idleSpritesBlue = Sprites("idle", 4);
 		player.runSpritesBlue = Sprites("run", 4);
 		player.jumpSpritesBlue = Sprites("jump", 20);
