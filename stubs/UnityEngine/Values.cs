@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public override bool Equals(object o) => o is Vector2 v && this == v;
 		public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode();
-		public override string ToString() => $"({x:F2}, {y:F2})";
 	}
 
 	public struct Vector3
@@ -111,7 +110,6 @@ namespace UnityEngine
 			return new Color(from.r + (to.r - from.r) * t, from.g + (to.g - from.g) * t, from.b + (to.b - from.b) * t, from.a + (to.a - from.a) * t);
 		}
 
-		public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 	}
 
 	public static class Mathf
