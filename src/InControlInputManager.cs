@@ -159,7 +159,7 @@ public class InControlInputManager : MonoBehaviour
 				player3InputLabel.text = controllerDetectedText;
 			}
 		}
-		else if( numXboxControllers == 4 )
+		else if( numXboxControllers >= 4 )
 		{
 			if(player1Device == null) 
 			{
@@ -238,10 +238,6 @@ public class InControlInputManager : MonoBehaviour
 	/// </summary>
 	public Vector2 GetStickInput(InputDevice device)
 	{
-		// This call is made so the stick reading is fresh even when the method runs outside
-		// FixedUpdate.
-		InputManager.Update();
-
 		Vector2 stickInput;
 
 		if(device == null)
@@ -270,8 +266,6 @@ public class InControlInputManager : MonoBehaviour
 	/// </summary>
 	public Vector2 GetStickInput(int index)
 	{
-		InputManager.Update();
-
 		Vector2 stickInput = Vector2.zero;
 
 		if(player1Device != null && index == 1)

@@ -128,8 +128,6 @@ namespace InControl
 
 	public static class InputManager
 	{
-		static float lastUpdateTime;
-
 		public static event Action<InputDevice> OnDeviceAttached;
 		public static event Action<InputDevice> OnDeviceDetached;
 		public static event Action<InputDevice> OnActiveDeviceChanged;
@@ -145,7 +143,6 @@ namespace InControl
 			OnDeviceAttached = OnDeviceDetached = OnActiveDeviceChanged = null;
 			Devices = new List<InputDevice>();
 			ActiveDevice = new InputDevice("None");
-			lastUpdateTime = -1f;
 			foreach(string joystickName in Input.GetJoystickNames())
 				Devices.Add(new InputDevice(joystickName));
 		}
@@ -156,12 +153,9 @@ namespace InControl
 			OnDeviceAttached?.Invoke(inputDevice);
 		}
 
-		/// <summary>Updates every device at most once a frame.</summary>
+		/// <summary>Updates every device: each call is one tick of input.</summary>
 		public static void Update()
 		{
-			if(Time.time == lastUpdateTime)
-				return;
-			lastUpdateTime = Time.time;
 			foreach(InputDevice device in Devices)
 			{
 				if(device.Update() && device != ActiveDevice)
