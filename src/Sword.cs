@@ -34,12 +34,12 @@ public class Sword : MonoBehaviour
     
     void Start()
     {
+		owner = transform.parent.gameObject.GetComponent<ColorPlayer>();
 		playerLayer = LayerMask.NameToLayer("Player"+owner.playerIndex);
 		redLayer = LayerMask.NameToLayer("Red");
 		greenLayer = LayerMask.NameToLayer("Green");
 		blueLayer = LayerMask.NameToLayer("Blue");
 		groundLayer = LayerMask.NameToLayer("Ground");
-		owner = transform.parent.gameObject.GetComponent<ColorPlayer>();
 		currentColorIndex = owner.currentColorIndex;
 		
 		if (swordMesh == null)
@@ -193,6 +193,9 @@ public class Sword : MonoBehaviour
 			throwParticles.Stop();
 		
 			canPickup = false;
+			isThrown = false;
+			rigidbody2D.velocity = Vector2.zero;
+			rigidbody2D.isKinematic = true;
 			transform.parent = owner.transform;
 			transform.localPosition = Vector3.zero;
 			transform.localRotation = Quaternion.identity;
