@@ -781,14 +781,14 @@ public class ColorPlayer : MonoBehaviour
         float currentDir = Mathf.Sign(_velocity.x);
         float smoothedMovementFactor;
 
-        // When the stick points against the current motion, the turn multiplier is not applied.
+        // When the stick points against the current motion, the turn multiplier is applied.
         if (currentDir != 0f && currentDir != xSpeed)
         {
-            smoothedMovementFactor = stickInput.x * runSpeed * Time.deltaTime;
+            smoothedMovementFactor = (stickInput.x * turnMultiplier) * runSpeed * Time.deltaTime;
         }
         else
         {
-            smoothedMovementFactor = (stickInput.x * turnMultiplier) * runSpeed * Time.deltaTime;
+            smoothedMovementFactor = stickInput.x * runSpeed * Time.deltaTime;
         }
 
         isOnGround = movementController.raycastGroundTest();

@@ -26,12 +26,6 @@ public class GuiColorLerper : MonoBehaviour {
 	
 	void Update () {
 		
-		currentColor = colors[currentColorIndex];
-		if(currentColorIndex + 1 <= (numColors - 1))
-			nextColor = colors[currentColorIndex + 1];
-		else
-			nextColor = colors[0];
-		
 		// With cycleSpeed 1 each pair blends in about a second, then the index steps on, wrapping
 		// to the first color.
 		lerpValue += cycleSpeed * Time.deltaTime;
@@ -42,6 +36,12 @@ public class GuiColorLerper : MonoBehaviour {
 				currentColorIndex = 0;
 		}
 
+		currentColor = colors[currentColorIndex];
+		if(currentColorIndex + 1 <= (numColors - 1))
+			nextColor = colors[currentColorIndex + 1];
+		else
+			nextColor = colors[0];
+		
 		guiText.color = Color.Lerp(currentColor, nextColor, lerpValue);
 	
 	}

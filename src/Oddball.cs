@@ -22,7 +22,7 @@ public class Oddball : Item
 	public ColorPlayer holder;
 	public tk2dSprite oddballSprite;
 	public Oddball.OddballState currentOddballState = OddballState.Dropped;
-	Oddball.OddballState lastOddballState;
+	Oddball.OddballState lastOddballState = OddballState.Dropped;
 
 	float lastDropTime;
 
