@@ -53,9 +53,12 @@ public class JobTests
 
 		Play.Load("prismbreak");
 		Play.Hold(15);
-		Play.Press(KeyCode.A);
+		// A stick read between physics steps leaves the press to the join.
+		EngineHost.SetHeldKeys(KeyCode.A);
+		Play.Get<InControlInputManager>("InputManager").GetStickInput(1);
 		Play.Press(KeyCode.A);
 		Assert.Equal(2, Play.Main.numPlayersJoined);
+		Play.Press(KeyCode.A);
 		Assert.Equal("Press Start", Play.Label("pressStartLabel"));
 		Play.Press(KeyCode.Return);
 		Assert.Equal(Main1.GameState.LevelSelection, Play.Main.currentGameState);
@@ -138,8 +141,8 @@ public class JobTests
 	{
 		Play.StartMatch(Main1.GAMETYPE_BATTLE, KeyCode.A);
 		ColorPlayer player = Play.Player(1);
-		Play.Hold(20, KeyCode.RightArrow);
-		Assert.True(player.transform.position.x > -1f);
+		Play.Hold(50, KeyCode.RightArrow);
+		Assert.InRange(player.transform.position.x, 3.5f, 4f);
 		Assert.Equal(ColorPlayer.PlayerState.Running, player.currentState);
 		Assert.Equal(-1f, player.transform.localScale.x);
 		Assert.StartsWith("run", Sprite(player));
@@ -211,6 +214,16 @@ public class JobTests
 		Assert.True(player.hasSword);
 		Assert.Same(player.transform, player.sword.transform.parent);
 		Assert.True(Play.Said("sound sword: pickupSword"));
+
+		Play.Hold(20, KeyCode.RightArrow);
+		Play.Hold(1, KeyCode.UpArrow);
+		Play.Hold(1, KeyCode.UpArrow, KeyCode.F);
+		Play.Hold(60);
+		player.transform.position = player.sword.transform.position;
+		Play.Hold(1);
+		Assert.True(player.hasSword);
+		Assert.False(player.sword.isThrown);
+		Assert.True(player.sword.rigidbody2D.isKinematic);
 	}
 
 	[Fact]
@@ -293,7 +306,7 @@ public class JobTests
 		Play.StartMatch(Main1.GAMETYPE_ODDBALL, KeyCode.A);
 		ColorPlayer player = Play.Player(1);
 		Oddball ball = Play.Main.oddball;
-		Play.Hold(20, KeyCode.RightArrow);
+		Play.Hold(30, KeyCode.RightArrow);
 		Assert.Same(player, ball.holder);
 		Play.Hold(50);
 		Assert.InRange(player.oddballTime, 1f, 1.5f);
