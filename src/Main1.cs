@@ -456,21 +456,25 @@ public class Main1 : MonoBehaviour
 		if(playerToRemove.playerIndex == 1)
 		{
 			inputManager.player1 = null;
+			inputManager.player1Device = null;
 			levelManager.player1 = null;
 		}
 		if(playerToRemove.playerIndex == 2)
 		{
 			inputManager.player2 = null;
+			inputManager.player2Device = null;
 			levelManager.player2 = null;
 		}
 		if(playerToRemove.playerIndex == 3)
 		{
 			inputManager.player3 = null;
+			inputManager.player3Device = null;
 			levelManager.player3 = null;
 		}
 		if(playerToRemove.playerIndex == 4)
 		{
 			inputManager.player4 = null;
+			inputManager.player4Device = null;
 			levelManager.player4 = null;
 		}
 

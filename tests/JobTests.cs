@@ -65,6 +65,10 @@ public class JobTests
 		Assert.Null(GameObject.Find("Player2"));
 		Assert.Null(GameObject.Find("Player4"));
 		Assert.NotNull(GameObject.Find("Player3"));
+		// The keys of a removed slot no longer reach it, so the menu still takes the bumper.
+		Play.Press(KeyCode.J);
+		Play.Hold(1, KeyCode.J, KeyCode.M);
+		Assert.Equal(1, Play.Get<LevelManager>("LevelManager").currentLevelIndex);
 	}
 
 	[Fact]
