@@ -324,12 +324,12 @@ public class ColorPlayer : MonoBehaviour
         // background mask holds the two other colours, which this colour passes through.
         int backgroundLayerMask = 0; //layers that are background color. if moving red, background is either green or blue. if background green, its either red or blue
         int platformLayerMask = 0;
-        if(currentColorIndex == 0)
+        if(currentColorIndex == RED)
         {
             platformLayerMask = groundMask | redMask;
             backgroundLayerMask = greenMask | blueMask;
         }
-        else if(currentColorIndex == 1)
+        else if(currentColorIndex == GREEN)
         {
             platformLayerMask = groundMask | greenMask;
             backgroundLayerMask = redMask | blueMask;
