@@ -37,7 +37,7 @@ public class Flag : Item {
 			}
 		// Flag taking
 		} else if(!c.transform.gameObject.Equals(owner.gameObject)) {
-			ColorPlayer tempColorPlayer = (ColorPlayer)c.transform.GetComponent<ColorPlayer>();
+			ColorPlayer tempColorPlayer = c.transform.GetComponent<ColorPlayer>();
 				if(tempColorPlayer != null) {
 					if (currentFlagState == FlagState.AtBase || currentFlagState == FlagState.Dropped) {
 						if(tempColorPlayer.currentState != ColorPlayer.PlayerState.Hit 

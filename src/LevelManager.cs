@@ -52,27 +52,23 @@ public class LevelManager : MonoBehaviour {
 				
 			if(index == 1 && flagName.Contains("p1"))
 			{
-				Transform p1flag = flag;
 				player1.flagBase = flag;
-				return p1flag.position;
+				return flag.position;
 			}
 			else if(index == 2 && flagName.Contains("p2"))
 			{
-				Transform p2flag = flag;
 				player2.flagBase = flag;
-				return p2flag.position;
+				return flag.position;
 			}
 			else if(index == 3 && flagName.Contains("p3"))
 			{
-				Transform p3flag = flag;
 				player3.flagBase = flag;
-				return p3flag.position;
+				return flag.position;
 			}
 			else if(index == 4 && flagName.Contains("p4"))
 			{
-				Transform p4flag = flag;
 				player4.flagBase = flag;
-				return p4flag.position;
+				return flag.position;
 			}			
 		}
 		return Vector3.zero;
