@@ -47,7 +47,7 @@ public class InControlInputManager : MonoBehaviour
 
 	private const string controllerDetectedText = "360 Controller\nPress A to Join"; 
 	private const string keyboardDetectedText = "Keyboard \nPress A to Join";
-	private const string altKeyboardDetectedtext =  "Alternate Keyboard \nPress J to Join";
+	private const string altKeyboardDetectedText =  "Alternate Keyboard \nPress J to Join";
 
 	public bool Player1Joined;
 	public bool Player2Joined;
@@ -206,7 +206,7 @@ public class InControlInputManager : MonoBehaviour
 			player2.inputDevice = player2Device;
 			
 			InputManager.AttachDevice(player2Device);
-			player2InputLabel.text = altKeyboardDetectedtext;
+			player2InputLabel.text = altKeyboardDetectedText;
 		}
 
 		if(player3Device == null)
@@ -224,7 +224,7 @@ public class InControlInputManager : MonoBehaviour
 			player4.inputDevice = player4Device;
 			
 			InputManager.AttachDevice(player4Device);
-			player4InputLabel.text = altKeyboardDetectedtext;
+			player4InputLabel.text = altKeyboardDetectedText;
 		}
 	}
 
